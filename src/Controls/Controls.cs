@@ -7,6 +7,9 @@ using System.Windows.Media;
 using Soltarix.App.Infrastructure;
 using Soltarix.Core.Models;
 
+// IconPresenter's default style lives in Themes/Generic.xaml of this assembly.
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+
 namespace Soltarix.App.Controls;
 
 public partial class ColorPickerControl : UserControl

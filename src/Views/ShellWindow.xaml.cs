@@ -35,6 +35,7 @@ public partial class ShellWindow : Window
         viewModel.WindowShouldShow += (_, _) => ShowAndActivate();
         viewModel.WindowToggleRequested += (_, _) => ToggleVisibility();
         viewModel.PageChanged += (_, _) => AnimatePageChange();
+        viewModel.OverlayStopped += (_, _) => RestoreAfterOverlay();
 
         Closing += OnClosing;
         PreviewKeyDown += OnPreviewKeyDown;
