@@ -219,7 +219,7 @@ public sealed class ShellViewModel : ObservableObject
         string? name = _services.Dialogs.Prompt(title, "Name:");
         if (string.IsNullOrEmpty(name))
         {
-            SetStatus("Nothing saved: no name was given.", StatusLevel.Warning);
+            SetStatus(name is null ? "Nothing saved: the prompt was cancelled." : "Nothing saved: the name was blank.", StatusLevel.Warning);
             return null;
         }
 
