@@ -33,7 +33,7 @@ public sealed class PresetLibrary(string path) : JsonStore<IReadOnlyList<NamedCr
 internal static class NamedCrosshairList
 {
     public static int IndexOf(this IReadOnlyList<NamedCrosshair> list, string name) =>
-        list.ToList().FindIndex(item => string.Equals(item.Name, name, StringComparison.OrdinalIgnoreCase));
+        list.ToList().FindIndex(item => Named(item, name));
 
     public static IReadOnlyList<NamedCrosshair> WithItem(this IReadOnlyList<NamedCrosshair> list, NamedCrosshair item)
     {
@@ -52,5 +52,11 @@ internal static class NamedCrosshairList
     }
 
     public static IReadOnlyList<NamedCrosshair> Without(this IReadOnlyList<NamedCrosshair> list, string name) =>
-        list.Where(item => !string.Equals(item.Name, name, StringComparison.OrdinalIgnoreCase)).ToList();
+        list.Where(item => !Named(item, name)).ToList();
+
+    /// <summary>
+    /// Names match in any case, so "Sniper" and "SNIPER" are one entry.
+    /// </summary>
+    private static bool Named(NamedCrosshair item, string name) =>
+        string.Equals(item.Name, name, StringComparison.OrdinalIgnoreCase);
 }
