@@ -294,7 +294,7 @@ public partial class NumericSlider : UserControl
     {
         var slider = (NumericSlider)sender;
         slider.ValueBox.ToolTip = $"{Format(slider.Minimum, slider.Decimals)} to {Format(slider.Maximum, slider.Decimals)}";
-        slider.CoerceValue(ValueProperty);
+        slider.SetCurrentValue(ValueProperty, Math.Clamp(slider.Value, slider.Minimum, slider.Maximum));
         slider.UpdateText();
     }
 
