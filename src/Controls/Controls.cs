@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -361,10 +362,10 @@ public partial class NumericSlider : UserControl
 
         // Current culture first, then invariant, so under a comma-decimal culture both "1,5" and
         // "1.5" read as 1.5.
-        var culture = System.Globalization.CultureInfo.CurrentCulture;
-        if (!(double.TryParse(typed, System.Globalization.NumberStyles.Float, culture, out var parsed) ||
-              double.TryParse(typed, System.Globalization.NumberStyles.Float,
-                  System.Globalization.CultureInfo.InvariantCulture, out parsed))
+        var culture = CultureInfo.CurrentCulture;
+        if (!(double.TryParse(typed, NumberStyles.Float, culture, out var parsed) ||
+              double.TryParse(typed, NumberStyles.Float,
+                  CultureInfo.InvariantCulture, out parsed))
             || double.IsNaN(parsed) || double.IsInfinity(parsed))
         {
             UpdateText();
@@ -400,5 +401,5 @@ public partial class NumericSlider : UserControl
     /// four places.
     /// </summary>
     private static string Format(double value, int decimals) =>
-        value.ToString("F" + Math.Clamp(decimals, 0, 4), System.Globalization.CultureInfo.CurrentCulture);
+        value.ToString("F" + Math.Clamp(decimals, 0, 4), CultureInfo.CurrentCulture);
 }

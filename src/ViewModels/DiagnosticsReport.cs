@@ -2,6 +2,9 @@ using System.Runtime.InteropServices;
 using System.Security.Principal;
 using System.Text;
 using Soltarix.App.Infrastructure;
+using Soltarix.Core.Hotkeys;
+using Soltarix.Core.Platform;
+using Soltarix.Core.Settings;
 
 namespace Soltarix.App.ViewModels;
 
@@ -30,13 +33,13 @@ public static class DiagnosticsReport
 
         builder.AppendLine("Displays:");
         // A null display list is treated as empty, which prints "none reported".
-        var monitors = services.Displays?.Monitors ?? Array.Empty<Soltarix.Core.Platform.MonitorInfo>();
+        var monitors = services.Displays?.Monitors ?? Array.Empty<MonitorInfo>();
         if (monitors.Count == 0)
         {
             builder.AppendLine("  none reported");
         }
 
-        foreach (Soltarix.Core.Platform.MonitorInfo monitor in monitors)
+        foreach (MonitorInfo monitor in monitors)
         {
             builder.AppendLine(
                 $"  {monitor.Id} — {monitor.PixelWidth}x{monitor.PixelHeight} at " +
@@ -58,18 +61,18 @@ public static class DiagnosticsReport
         builder.AppendLine();
 
         builder.AppendLine("Shortcuts:");
-        Soltarix.Core.Settings.AppSettings settings = services.Settings.Current;
+        AppSettings settings = services.Settings.Current;
         builder.AppendLine($"  overlay: {settings.ToggleOverlayHotkey}");
         builder.AppendLine($"  next profile: {settings.CycleProfileHotkey}");
         builder.AppendLine($"  editor window: {settings.ToggleEditorHotkey}");
 
-        var results = services.Hotkeys?.LastResults ?? Array.Empty<Soltarix.Core.Hotkeys.HotkeyRegistrationResult>();
+        var results = services.Hotkeys?.LastResults ?? Array.Empty<HotkeyRegistrationResult>();
         // Each registration result prints on its own line: the failure reason when it failed,
         // otherwise "registered".
         builder.AppendLine(results.Count == 0
             ? "  (no registration results recorded)"
             : string.Join(Environment.NewLine, results.Select(r => 
-                $"  {Soltarix.Core.Hotkeys.HotkeyGesture.Describe(r.Action)}: {r.Gesture.ToDisplayString()} — {(r.Success ? "registered" : r.FailureReason)}")));
+                $"  {HotkeyGesture.Describe(r.Action)}: {r.Gesture.ToDisplayString()} — {(r.Success ? "registered" : r.FailureReason)}")));
         builder.AppendLine();
 
         builder.AppendLine("Recent log:");

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Media.Animation;
 using Soltarix.App.Infrastructure;
 using Soltarix.App.ViewModels;
 
@@ -141,9 +142,9 @@ public partial class ShellWindow : Window
         }
 
         // Fades from 0.35 to full over 140 ms with ease-out, so the new page is never fully blank.
-        PageContent.BeginAnimation(OpacityProperty, new System.Windows.Media.Animation.DoubleAnimation(0.35, 1, TimeSpan.FromMilliseconds(140))
+        PageContent.BeginAnimation(OpacityProperty, new DoubleAnimation(0.35, 1, TimeSpan.FromMilliseconds(140))
         {
-            EasingFunction = new System.Windows.Media.Animation.QuadraticEase { EasingMode = System.Windows.Media.Animation.EasingMode.EaseOut },
+            EasingFunction = new QuadraticEase { EasingMode = EasingMode.EaseOut },
         });
     }
 
